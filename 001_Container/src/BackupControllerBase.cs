@@ -5,7 +5,6 @@ using System.IO;
 using System.Threading.Tasks;
 using Container.SettingsControl;
 using Container.StatusControl;
-using JoeBlogs;
 
 namespace Container
 {
