@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using System.Threading.Tasks;
 using Container;
 using Container.SettingsControl;
@@ -141,6 +142,28 @@ namespace Tests
             File.WriteAllBytes(Path.Combine(destination, "a.bak"), new byte[1572864]);
 
             Assert.Equal(1, controller.GetTotalBackupDirectorySizeMbs());
+        }
+
+        [Fact]
+        public void StartPollsForDueBackupsUntilStop()
+        {
+            bool systemStarted = false;
+            ManualResetEventSlim backedUp = new ManualResetEventSlim();
+            controller.BackupSystemStarted += (sender, e) => systemStarted = true;
+            controller.BackupCompletedSuccessfully += (sender, e) => backedUp.Set();
+
+            controller.Start();
+
+            Assert.True(systemStarted);
+            Assert.True(backedUp.Wait(TimeSpan.FromSeconds(10)));
+
+            controller.Stop("some reason");
+            int backups = controller.Backups;
+            status.NextBackupAt = DateTime.Now.AddHours(-1);
+            Thread.Sleep(2000);
+
+            Assert.Equal(new[] { "some reason" }, errors);
+            Assert.Equal(backups, controller.Backups);
         }
     }
 }

@@ -87,10 +87,12 @@ namespace Container
         {
             Logger.Trace("BackupController.Start begin");
 
-            // Raised on the caller's thread before the polling loop is queued on the thread pool.
+            // Raised on the caller's thread before the polling loop starts on executionThread, a
+            // background thread that Stop ends.
             RaiseEvent(BackupSystemStarted);
 
-            Task.Run(() => ProcessData());
+            executionThread = new Thread(ProcessData) { IsBackground = true };
+            executionThread.Start();
 
             Logger.Trace("BackupController.Start end");
         }
