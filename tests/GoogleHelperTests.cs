@@ -9,11 +9,11 @@ namespace Tests
     public class GoogleHelperTests
     {
         [Fact]
-        public async Task MissingSecretsResourceFailsAtOnce()
+        public async Task FailedAttemptsAreRetriedThenReportedAsConnectionError()
         {
             Stopwatch watch = Stopwatch.StartNew();
 
-            await Assert.ThrowsAnyAsync<Exception>(() => GoogleHelper.GoogleHelper.GetCredentials("no.such.resource", "tester", new[] { "email" }));
+            await Assert.ThrowsAsync<GoogleHelper.GoogleAuthConnectionException>(() => GoogleHelper.GoogleHelper.GetCredentials("no.such.resource", "tester", new[] { "email" }));
 
             Assert.True(watch.Elapsed < TimeSpan.FromMinutes(1));
         }

@@ -39,8 +39,14 @@ namespace GoogleHelper
                 Task<UserCredential> task = TryAuthorizeAsync(credentialsResourceName, userToAuthorize, scopes);
                 // Blocks the caller for at most 300 seconds. A task that has not finished by then
                 // is not cancelled and keeps running, while the next attempt starts a new
-                // authorization.
-                task.Wait(TimeSpan.FromSeconds(secondsToWaitBetweenAttempts));
+                // authorization. A failed attempt counts like one that timed out.
+                try
+                {
+                    task.Wait(TimeSpan.FromSeconds(secondsToWaitBetweenAttempts));
+                }
+                catch (AggregateException)
+                {
+                }
 
                 Logger.Trace("GoogleHelper.GetCredentials: task status after {0} seconds of waiting is {1}", secondsToWaitBetweenAttempts, task.Status);
 
@@ -105,12 +111,13 @@ namespace GoogleHelper
             using (var stream = assembly.GetManifestResourceStream(credentialsResourceName)) 
             { 
                 // Make sure this credentials resource has its "Build Action" set to Embedded Resource
+                // The caller blocks in Wait, so the rest of this method must not need its thread.
                 return await GoogleWebAuthorizationBroker.AuthorizeAsync(
                 GoogleClientSecrets.Load(stream).Secrets,
                 scopes,
                 userToAuthorize,
                 System.Threading.CancellationToken.None,
-                new FileDataStore(Path.GetFileNameWithoutExtension(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName)), null);
+                new FileDataStore(Path.GetFileNameWithoutExtension(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName)), null).ConfigureAwait(false);
             }
         }
     }   //end of class
