@@ -307,7 +307,7 @@ namespace Container
 
                     // An empty folder divides by zero and gives infinity, or NaN on a zero-size
                     // disk. Neither is below the threshold, so the loop stops.
-                    double currentRate = ((double)totalDiskSize / (double)directorySize);
+                    double currentRate = (double)totalDiskSize / directorySize;
                     Logger.Trace("BackupControllerBase.DeleteOldestBackupIfNecessary currentRate: {0}", currentRate);
 
                     if (currentRate < rateTreshold)
@@ -359,21 +359,17 @@ namespace Container
         /// </summary>
         private void RaiseEvent(EventHandler eventHandler)
         {
-            EventHandler handler = eventHandler;
-
-            if (handler != null)
+            if (eventHandler != null)
             {
-                handler(this, EventArgs.Empty);
+                eventHandler(this, EventArgs.Empty);
             }
         }
 
         private void RaiseBackupCompletedSuccessfullyEvent(EventHandler<BackupCompletedSuccessfullyEventArgs> eventHandler, BackupCompletedSuccessfullyEventArgs args)
         {
-            EventHandler<BackupCompletedSuccessfullyEventArgs> handler = eventHandler;
-
-            if (handler != null)
+            if (eventHandler != null)
             {
-                handler(this, args);
+                eventHandler(this, args);
             }
         }
 
