@@ -30,7 +30,7 @@ namespace GoogleHelper
             Credential = null;
             int maxAttemptCount = 3;
             int currentAttempt = 0;
-            int secondsToWaitBetweenAttempts = 5 * 60;  // 5 min
+            int secondsToWaitPerAttempt = 5 * 60;  // 5 min
 
             while (true)
             {
@@ -42,13 +42,13 @@ namespace GoogleHelper
                 // authorization. A failed attempt counts like one that timed out.
                 try
                 {
-                    task.Wait(TimeSpan.FromSeconds(secondsToWaitBetweenAttempts));
+                    task.Wait(TimeSpan.FromSeconds(secondsToWaitPerAttempt));
                 }
                 catch (AggregateException)
                 {
                 }
 
-                Logger.Trace("GoogleHelper.GetCredentials: task status after {0} seconds of waiting is {1}", secondsToWaitBetweenAttempts, task.Status);
+                Logger.Trace("GoogleHelper.GetCredentials: task status after {0} seconds of waiting is {1}", secondsToWaitPerAttempt, task.Status);
 
                 if (task.Status == TaskStatus.RanToCompletion)
                 {
